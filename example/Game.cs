@@ -94,11 +94,13 @@ public static class Game {
 			Engine.Frame(Step);
 	}
 
+	public static GameObject[] Waiting() => Engine.objects.Where(g => g.tag == "Person").ToArray();
+
 	static void Show() {
 		var t = taxi.transform;
 		var message = table.msgText.gameObject.activeSelf ? table.msgText.text : "";
 		Console.WriteLine($"taxi {t.position} heading {t.rotation.eulerAngles.y:F0}, camera {view.transform.position}");
-		Console.WriteLine("waiting: " + string.Join(" ", Engine.objects.Where(g => g.tag == "Person").Select(g => g.transform.position)));
+		Console.WriteLine("waiting: " + string.Join(" ", Waiting().Select(g => g.transform.position)));
 		Console.WriteLine($"{table.fuelText.text}  {table.cashText.text}  {table.scoreText.text}  {message}");
 	}
 }

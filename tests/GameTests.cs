@@ -10,7 +10,6 @@ public class GameTests {
 	public GameTests() => Game.Begin();
 
 	static void Play(string line) => Game.Play(line);
-	static GameObject[] Passengers() => Engine.objects.Where(g => g.tag == "Person").ToArray();
 	static GameObject With<T>() => Engine.objects.Single(g => g.GetComponent<T>() != null);
 	bool Lit(string sign) => taxi.Find(sign).gameObject.activeSelf;
 	void Put(GameObject g, float dz = 0) => taxi.position = g.transform.position + Vector3.forward * dz;
@@ -31,17 +30,17 @@ public class GameTests {
 		Play("15");
 		var floors = Enumerable.Range(0, 5).Select(i => (int)(Game.building.transform.GetChild(i).position.y + 0.5f));
 		Assert.Equal([0, 0, 1, 2, 2], floors);
-		Assert.All(Passengers(), p => Assert.Equal(-5.1f, p.transform.position.z, 3));
-		Assert.Equal(3, Passengers().Length);
-		Object.Destroy(Passengers()[0]);
+		Assert.All(Game.Waiting(), p => Assert.Equal(-5.1f, p.transform.position.z, 3));
+		Assert.Equal(3, Game.Waiting().Length);
+		Object.Destroy(Game.Waiting()[0]);
 		Play("3.1");
-		Assert.Equal(3, Passengers().Length);
+		Assert.Equal(3, Game.Waiting().Length);
 	}
 
 	[Fact]
 	public void PickUpAndDelivery() {
 		Play("6.5");
-		var waiting = Passengers();
+		var waiting = Game.Waiting();
 		Put(Game.metro);
 		Play("0.02");
 		Put(waiting[0]);
@@ -71,7 +70,7 @@ public class GameTests {
 	[Fact]
 	public void RunningOver() {
 		Play("3.1");
-		var victim = Passengers().Single();
+		var victim = Game.Waiting().Single();
 		Put(victim, 2.5f);
 		Play("1.5 600 270");
 		Assert.True(!victim && !Lit("taxisign_dim") && table.money == 0);
