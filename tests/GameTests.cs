@@ -127,6 +127,9 @@ public class GameTests {
 		Assert.True(message.gameObject.activeSelf && table.msgText.text == "+7$");
 		Play("0.5");
 		Assert.True(message.position.y > y);
+		table.CreateMessage("-5$");
+		Play("0.6");
+		Assert.True(message.gameObject.activeSelf);
 		Play("0.6");
 		Assert.False(message.gameObject.activeSelf);
 		Assert.Equal(y, message.position.y);

@@ -12,14 +12,15 @@ public class ScoreTable : MonoBehaviour {
 	public float money = 100f;
 	public int score;
 	private RectTransform rtrans;
+	private Vector3 origp;
 
 	void Start () {
 		rtrans = msgText.gameObject.GetComponent<RectTransform> ();
+		origp = rtrans.position;
 	}
 
 	IEnumerator HideMessage()
 	{
-		Vector3 origp = rtrans.position;
 		// Execute the loop body at subsequent intervals.
 		for(int i=0;i<50;i++) 
 		{      // Wait a short interval.
@@ -32,6 +33,8 @@ public class ScoreTable : MonoBehaviour {
 
 	public void CreateMessage(string msg)
 	{
+		StopAllCoroutines ();
+		rtrans.position = origp;
 		msgText.text = msg;
 		msgText.gameObject.SetActive (true);
 		StartCoroutine (HideMessage ());

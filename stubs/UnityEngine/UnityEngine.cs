@@ -31,7 +31,6 @@ public struct Vector3(float x, float y, float z) {
 public struct Quaternion(N.Quaternion q) {
 	N.Quaternion q = q;
 	const float Deg = MathF.PI / 180;
-	public static Quaternion identity => new(N.Quaternion.Identity);
 	public static Quaternion operator *(Quaternion a, Quaternion b) => new(a.q * b.q);
 	public static Vector3 operator *(Quaternion r, Vector3 v) => N.Vector3.Transform(v, r.q);
 	public static Quaternion AngleAxis(float angle, Vector3 axis) => new(N.Quaternion.CreateFromAxisAngle(N.Vector3.Normalize(axis), angle * Deg));
@@ -106,7 +105,7 @@ public class Object {
 
 	internal Object Copy() => (Object)MemberwiseClone();
 
-	public static T Instantiate<T>(T original) where T : Object => (T)(Object)(original as GameObject).Clone(null);
+	public static GameObject Instantiate(GameObject original) => original.Clone(null);
 
 	public static void Destroy(Object obj) => Engine.doomed.Add(obj);
 
@@ -170,7 +169,7 @@ public class Component : Object {
 // Flat: positions and rotations are world ones.
 public class Transform : Component {
 	public Vector3 position;
-	public Quaternion rotation = Quaternion.identity, localRotation = Quaternion.identity;
+	public Quaternion rotation = new(N.Quaternion.Identity), localRotation = new(N.Quaternion.Identity);
 	internal Transform parent;
 	internal List<Transform> children = [];
 
@@ -195,6 +194,7 @@ public class MonoBehaviour : Component {
 	internal bool started;
 
 	public void StartCoroutine(IEnumerator routine) => Engine.Step(this, routine);
+	public void StopAllCoroutines() => Engine.routines.RemoveAll(r => r.owner == this);
 
 	internal void Send(string message, params object[] args) {
 		if (gameObject.activeSelf)
@@ -232,13 +232,12 @@ public class AudioSource : Component {
 // The engine's frame loop.
 public static class Engine {
 	public static List<GameObject> objects = [];
-	static List<(MonoBehaviour owner, IEnumerator routine, float until)> routines = [];
+	internal static List<(MonoBehaviour owner, IEnumerator routine, float until)> routines = [];
 	static HashSet<(BoxCollider, BoxCollider)> touching = [];
 	internal static List<Object> doomed = [];
 
 	public static GameObject Prefab(GameObject g) {
 		objects.Remove(g);
-		g.transform.children.ForEach(c => Prefab(c.gameObject));
 		return g;
 	}
 
