@@ -72,16 +72,16 @@ public class BuildingScript : MonoBehaviour {
 			newGuys = newGuys.Where (i => i!= null).ToList();
 
 			if (n < floors){
-				GameObject number3 = Instantiate(clientGuy);
+				GameObject newGuy = Instantiate(clientGuy);
 				// Set the position and rotation
-				number3.transform.position = this.gameObject.transform.position;
-				number3.transform.rotation = this.gameObject.transform.rotation;
+				newGuy.transform.position = this.gameObject.transform.position;
+				newGuy.transform.rotation = this.gameObject.transform.rotation;
 
 				// Move it downwards (down is the negative y-axis)
-				number3.transform.Translate(Vector3.down * 0.9f);
-				number3.transform.Translate(Vector3.forward * 0.05f);  
-				number3.transform.Translate(Vector3.left * (int)((Random.value*2-1)*2.5f)/2.5f);
-				newGuys.Add(number3);
+				newGuy.transform.Translate(Vector3.down * 0.9f);
+				newGuy.transform.Translate(Vector3.forward * 0.05f);  
+				newGuy.transform.Translate(Vector3.left * (int)((Random.value*2-1)*2.5f)/2.5f);
+				newGuys.Add(newGuy);
 			}
 		}
 	}
