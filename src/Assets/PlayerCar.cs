@@ -96,12 +96,12 @@ public class PlayerCar : MonoBehaviour {
 					speed = 5;
 			if (speed < -2)
 					speed = -2;
-			float crugme = speed * turnFactor * 4;
-			float othercrug = turnFactor * 10;
-			if (Mathf.Abs(crugme) > Mathf.Abs(othercrug))
-				crugme = othercrug;
+			float turnRate = speed * turnFactor * 4;
+			float maxTurnRate = turnFactor * 10;
+			if (Mathf.Abs(turnRate) > Mathf.Abs(maxTurnRate))
+				turnRate = maxTurnRate;
 
-			this.gameObject.transform.Rotate (0, crugme * Time.deltaTime, 0);
+			this.gameObject.transform.Rotate (0, turnRate * Time.deltaTime, 0);
 		}
 		speed /= (1+1*Time.deltaTime);
 		this.gameObject.transform.position += this.gameObject.transform.rotation * Vector3.back * speed * Time.deltaTime;
