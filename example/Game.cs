@@ -88,7 +88,7 @@ public static class Game {
 
 	public static void Play(string line) {
 		Input.keysHeld = line == "esc" ? [KeyCode.Escape] : [];
-		var n = line.Replace("esc", "0.02").Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(w => float.Parse(w, CultureInfo.InvariantCulture)).ToArray();
+		var n = line.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(w => w == "esc" ? Step : float.Parse(w, CultureInfo.InvariantCulture)).ToArray();
 		Input.touches = n.Length > 2 ? [new Touch { position = new Vector2(n[1], n[2]) }] : [];
 		for (var i = n.FirstOrDefault() / Step; i > 0.5f; i--)
 			Engine.Frame(Step);
